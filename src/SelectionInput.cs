@@ -1,0 +1,7 @@
+namespace Stereomonoizer;
+
+internal static class SelectionInput
+{
+	public static bool Option;
+	public static bool Shift;
+}

@@ -1,0 +1,53 @@
+/* Stand-in for macOS's Objective-C runtime with AppKit's NSApplication and NSImage: what DockIcon sends. */
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+
+/* NSData as the stand-in Foundation lays it out; an NSImage is a copy of the PNG data it was made from. */
+typedef struct
+{
+	int64_t length;
+	unsigned char bytes[];
+} data;
+
+static const char *selectors[] = { "", "sharedApplication", "alloc", "initWithData:", "setApplicationIconImage:", "applicationIconImage" };
+static char application_class, image_class, application;
+static data *icon;
+
+void *objc_getClass(const char *name)
+{
+	return !strcmp(name, "NSApplication") ? &application_class : !strcmp(name, "NSImage") ? &image_class : NULL;
+}
+
+void *sel_registerName(const char *name)
+{
+	for (intptr_t i = 1; i < 6; i++)
+		if (!strcmp(name, selectors[i]))
+			return (void *)i;
+	return NULL;
+}
+
+void *objc_msgSend(void *receiver, intptr_t selector, data *argument)
+{
+	static const unsigned char png[] = { 0x89, 'P', 'N', 'G', '\r', '\n', 0x1a, '\n' };
+	switch (selector)
+	{
+	case 1:
+		return receiver == &application_class ? &application : NULL;
+	case 2:
+		return receiver == &image_class ? malloc(1) : NULL;
+	case 3:
+		free(receiver);
+		if (argument->length < 8 || memcmp(argument->bytes, png, 8))
+			return NULL;
+		data *image = malloc(sizeof(data) + argument->length);
+		return memcpy(image, argument, sizeof(data) + argument->length);
+	case 4:
+		free(icon);
+		icon = argument;
+		return NULL;
+	case 5:
+		return icon;
+	}
+	return NULL;
+}
