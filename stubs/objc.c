@@ -11,6 +11,7 @@ typedef struct
 } data;
 
 static const char *selectors[] = { "", "sharedApplication", "alloc", "initWithData:", "setApplicationIconImage:", "applicationIconImage" };
+enum { sharedApplication = 1, alloc, initWithData, setApplicationIconImage, applicationIconImage };
 static char application_class, image_class, application;
 static data *icon;
 
@@ -21,7 +22,7 @@ void *objc_getClass(const char *name)
 
 void *sel_registerName(const char *name)
 {
-	for (intptr_t i = 1; i < 6; i++)
+	for (intptr_t i = sharedApplication; i <= applicationIconImage; i++)
 		if (!strcmp(name, selectors[i]))
 			return (void *)i;
 	return NULL;
@@ -32,21 +33,21 @@ void *objc_msgSend(void *receiver, intptr_t selector, data *argument)
 	static const unsigned char png[] = { 0x89, 'P', 'N', 'G', '\r', '\n', 0x1a, '\n' };
 	switch (selector)
 	{
-	case 1:
+	case sharedApplication:
 		return receiver == &application_class ? &application : NULL;
-	case 2:
+	case alloc:
 		return receiver == &image_class ? malloc(1) : NULL;
-	case 3:
+	case initWithData:
 		free(receiver);
 		if (argument->length < 8 || memcmp(argument->bytes, png, 8))
 			return NULL;
 		data *image = malloc(sizeof(data) + argument->length);
 		return memcpy(image, argument, sizeof(data) + argument->length);
-	case 4:
+	case setApplicationIconImage:
 		free(icon);
 		icon = argument;
 		return NULL;
-	case 5:
+	case applicationIconImage:
 		return icon;
 	}
 	return NULL;
