@@ -182,6 +182,7 @@ static class DockIcon
 			// A null image (empty or missing bytes) is passed through as zero, which resets the
 			// dock icon to the bundle's default.
 			objc_msgSendVoidPtr(shared, sel_registerName("setApplicationIconImage:"), nsImage);
+			if (nsImage != 0) objc_msgSend(nsImage, sel_registerName("release"));
 		}
 		catch { }
 	}

@@ -25,11 +25,7 @@ public class NSNotificationCenter
 	public static NSNotificationCenter DefaultCenter { get; } = new();
 	readonly List<(string Name, Action<NSNotification> Notify)> observers = [];
 
-	public NSObject AddObserver(NSString name, Action<NSNotification> notify)
-	{
-		observers.Add((name.ToString(), notify));
-		return new NSObject();
-	}
+	public void AddObserver(NSString name, Action<NSNotification> notify) => observers.Add((name.ToString(), notify));
 
 	public void PostNotificationName(string name, NSObject? obj)
 	{

@@ -11,9 +11,6 @@ public enum GCKeyCode
 
 public class GCKeyboard
 {
-	/// <summary>
-	/// Null until the host attaches a keyboard.
-	/// </summary>
 	public static GCKeyboard? CoalescedKeyboard { get; set; }
 	public GCKeyboardInput KeyboardInput { get; } = new();
 }

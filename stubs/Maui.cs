@@ -8,16 +8,15 @@ namespace Microsoft.Maui;
 
 public abstract class MauiUIApplicationDelegate : UIResponder
 {
-	public IServiceProvider Services { get; private set; } = null!;
 	public IApplication Application { get; private set; } = null!;
 
 	protected abstract MauiApp CreateMauiApp();
 
 	public virtual bool FinishedLaunching(UIApplication application, NSDictionary launchOptions)
 	{
-		Services = CreateMauiApp().Services;
-		Application = Services.GetRequiredService<IApplication>();
-		Application.CreateWindow(new ActivationState(new MauiContext(Services)));
+		var services = CreateMauiApp().Services;
+		Application = services.GetRequiredService<IApplication>();
+		Application.CreateWindow(new ActivationState(new MauiContext(services)));
 		return true;
 	}
 }

@@ -3,17 +3,23 @@
 #include <stdlib.h>
 #include <string.h>
 
-/* NSData as the stand-in Foundation lays it out; an NSImage is a copy of the PNG data it was made from. */
+/* NSData as the stand-in Foundation lays it out; an NSImage counts its owners and copies the PNG data it was made from. */
 typedef struct
 {
 	int64_t length;
 	unsigned char bytes[];
 } data;
 
-static const char *selectors[] = { "", "sharedApplication", "alloc", "initWithData:", "setApplicationIconImage:", "applicationIconImage" };
-enum { sharedApplication = 1, alloc, initWithData, setApplicationIconImage, applicationIconImage };
+typedef struct
+{
+	int64_t owners;
+	data png;
+} image;
+
+static const char *selectors[] = { "", "sharedApplication", "alloc", "initWithData:", "setApplicationIconImage:", "applicationIconImage", "release" };
+enum { sharedApplication = 1, alloc, initWithData, setApplicationIconImage, applicationIconImage, release };
 static char application_class, image_class, application;
-static data *icon;
+static image *icon;
 
 void *objc_getClass(const char *name)
 {
@@ -22,7 +28,7 @@ void *objc_getClass(const char *name)
 
 void *sel_registerName(const char *name)
 {
-	for (intptr_t i = sharedApplication; i <= applicationIconImage; i++)
+	for (intptr_t i = sharedApplication; i <= release; i++)
 		if (!strcmp(name, selectors[i]))
 			return (void *)i;
 	return NULL;
@@ -31,6 +37,7 @@ void *sel_registerName(const char *name)
 void *objc_msgSend(void *receiver, intptr_t selector, data *argument)
 {
 	static const unsigned char png[] = { 0x89, 'P', 'N', 'G', '\r', '\n', 0x1a, '\n' };
+	image *object = receiver;
 	switch (selector)
 	{
 	case sharedApplication:
@@ -41,14 +48,22 @@ void *objc_msgSend(void *receiver, intptr_t selector, data *argument)
 		free(receiver);
 		if (argument->length < 8 || memcmp(argument->bytes, png, 8))
 			return NULL;
-		data *image = malloc(sizeof(data) + argument->length);
-		return memcpy(image, argument, sizeof(data) + argument->length);
+		object = malloc(sizeof(image) + argument->length);
+		object->owners = 1;
+		memcpy(&object->png, argument, sizeof(data) + argument->length);
+		return object;
 	case setApplicationIconImage:
-		free(icon);
-		icon = argument;
+		if (argument)
+			((image *)argument)->owners++;
+		objc_msgSend(icon, release, NULL);
+		icon = (image *)argument;
 		return NULL;
 	case applicationIconImage:
 		return icon;
+	case release:
+		if (object && !--object->owners)
+			free(object);
+		return NULL;
 	}
 	return NULL;
 }

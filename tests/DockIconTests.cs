@@ -14,8 +14,9 @@ public class DockIconTests
 		var image = objc_msgSend(shared, sel_registerName("applicationIconImage"));
 		if (image == 0)
 			return null;
-		var bytes = new byte[Marshal.ReadInt64(image)];
-		Marshal.Copy(image + sizeof(long), bytes, 0, bytes.Length);
+		Assert.Equal(1, Marshal.ReadInt64(image));   // the application alone owns it
+		var bytes = new byte[Marshal.ReadInt64(image + 8)];
+		Marshal.Copy(image + 16, bytes, 0, bytes.Length);
 		return bytes;
 	}
 
