@@ -63,8 +63,8 @@ public class AppDelegate : MauiUIApplicationDelegate
 			{
 				// Delete may arrive as backspace or as DEL depending on the key, so both map to
 				// the same handler.
-				list.Add(UIKeyCommand.Create(new NSString(((char)8).ToString()), (UIKeyModifierFlags)0, new Selector("sm_delete:")));   // \b
-				list.Add(UIKeyCommand.Create(new NSString(((char)127).ToString()), (UIKeyModifierFlags)0, new Selector("sm_delete:"))); // \x7f
+				list.Add(UIKeyCommand.Create(new NSString("\b"), (UIKeyModifierFlags)0, new Selector("sm_delete:")));
+				list.Add(UIKeyCommand.Create(new NSString("\x7f"), (UIKeyModifierFlags)0, new Selector("sm_delete:")));
 			}
 			if (MacKeyboard.OnSelectAll != null)
 				list.Add(UIKeyCommand.Create(new NSString("a"), UIKeyModifierFlags.Command, new Selector("sm_selectAll:")));
@@ -174,7 +174,7 @@ static class DockIcon
 			if (nsApp == 0) return;
 			var shared = objc_msgSend(nsApp, sel_registerName("sharedApplication"));
 			if (shared == 0) return;
-			nint nsImage = System.IntPtr.Zero;
+			nint nsImage = 0;
 			if (pngBytes != null && pngBytes.Length > 0)
 				using (var data = Foundation.NSData.FromArray(pngBytes))
 					nsImage = objc_msgSendPtr(objc_msgSend(objc_getClass("NSImage"), sel_registerName("alloc")),
